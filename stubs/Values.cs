@@ -103,7 +103,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random source = new System.Random();
+        // Seeded the same at every launch, so a typed run plays back the same way.
+        static readonly System.Random source = new System.Random(1);
         public static int Range(int min, int maxExclusive) => source.Next(min, maxExclusive);
         public static float Range(float min, float max) => min + (float)source.NextDouble() * (max - min);
     }
