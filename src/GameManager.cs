@@ -53,9 +53,7 @@ public class GameManager : MonoBehaviour
     public void SetPause(bool state)
     {
         isPaused = state;
-        // The panel toggles its own active state rather than following state, so calling
-        // SetPause(true) twice hides it again.
-        menuPanel.gameObject.SetActive(!menuPanel.gameObject.activeSelf);
+        menuPanel.gameObject.SetActive(state);
         // timeScale 0 freezes deltaTime-driven logic such as enemies and camera; unscaled timers
         // keep running.
         Time.timeScale = state ? 0 : 1;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -14,6 +15,23 @@ public abstract class SceneTest
         var go = new GameObject(name) { tag = tag };
         go.transform.position = new Vector3(x, y);
         return go;
+    }
+
+    protected static void Tap(KeyCode key)
+    {
+        Engine.Press(key);
+        Engine.Step();
+        Engine.Release(key);
+        Engine.Step();
+    }
+
+    protected static GameManager Manager()
+    {
+        var manager = new GameObject("GameManager").AddComponent<GameManager>();
+        manager.menuPanel = new GameObject("MenuPanel").AddComponent<RectTransform>();
+        manager.menuPanel.gameObject.SetActive(false);
+        manager.fadeImage = new GameObject("Fade").AddComponent<Image>();
+        return manager;
     }
 
     protected static PlayerMovement Player(float x = 0)
