@@ -120,7 +120,6 @@ Box(Place("FallingTrigguer", 36, 0, "FallingTrigguer"), 4, 1, true);
 
 // The main camera: follow, zoom and the parallax layers.
 var cameraObject = Place("Main Camera", 0, 2, "MainCamera");
-cameraObject.transform.position = new Vector3(0, 2, -10);
 var camera = Add<Camera>(cameraObject);
 camera.orthographic = true;
 var follow = Add<CameraController>(cameraObject);

@@ -58,7 +58,7 @@ namespace UnityStandIn
             }
         }
 
-        internal static IEnumerable<Collider2D> Colliders() =>
+        internal static List<Collider2D> Colliders() =>
             objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<Collider2D>()).ToList();
 
         // Moves each body by its velocity, then sends the trigger messages of boxes that overlap, where one
@@ -68,7 +68,7 @@ namespace UnityStandIn
             foreach (var body in objects.SelectMany(o => o.components.OfType<Rigidbody2D>()).ToList())
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
 
-            var boxes = Colliders().ToList();
+            var boxes = Colliders();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
