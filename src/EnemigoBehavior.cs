@@ -57,7 +57,7 @@ public class EnemigoBehavior : MonoBehaviour
         SetInitialOrientation();
 
         // El primer estado del monstruo es el de patrullar
-        CambiarEstado(puedePatrullar ? EnemyState.Patrullando : EnemyState.Quieto);
+        CambiarEstado(puedePatrullar ? EnemyState.Patrullando : EnemyState.Quieto, true);
     }
 
     // Se ejecuta cada frame
@@ -91,11 +91,11 @@ public class EnemigoBehavior : MonoBehaviour
         }
     }
 
-    void CambiarEstado(EnemyState nuevoEstado)
+    void CambiarEstado(EnemyState nuevoEstado, bool forzar = false)
     {
         // Repeated requests for the same state are ignored, so waitTimer is not refilled every
-        // frame while waiting.
-        if (currentState == nuevoEstado || anim == null || !anim.gameObject.activeSelf) return;
+        // frame while waiting; Start forces the first state so its animator flag is set.
+        if ((currentState == nuevoEstado && !forzar) || anim == null || !anim.gameObject.activeSelf) return;
         
         currentState = nuevoEstado;
         
@@ -130,8 +130,8 @@ public class EnemigoBehavior : MonoBehaviour
         Transform target = waypoints[nextWaypointIndex];
         MoverHacia(target.position, patrolSpeed);
 
-        // Reaching within 0.2 advances the index, wrapping to 0 after the last waypoint.
-        if (Vector2.Distance(transform.position, target.position) < 0.2f)
+        // Reaching within 0.2 in X advances the index, wrapping to 0 after the last waypoint.
+        if (Mathf.Abs(transform.position.x - target.position.x) < 0.2f)
             nextWaypointIndex = (nextWaypointIndex + 1) % waypoints.Length;
     }
 
@@ -159,9 +159,8 @@ public class EnemigoBehavior : MonoBehaviour
     void RetornarAPuntoInicial()
     {
         MoverHacia(spawnPosition, patrolSpeed);
-        // MoverHacia keeps the current Y, so if spawnPosition differs in Y this distance never
-        // drops under 0.05 and the return never ends.
-        if (Vector2.Distance(transform.position, spawnPosition) < 0.05f)
+        // MoverHacia keeps the current Y, so only X is compared with spawnPosition.
+        if (Mathf.Abs(transform.position.x - spawnPosition.x) < 0.05f)
         {
             Debug.Log("Estoy Quieto");
             CambiarEstado(EnemyState.Quieto);

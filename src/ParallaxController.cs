@@ -47,10 +47,10 @@ public class ParallaxController : MonoBehaviour
 					layer.background.position += new Vector3(bgOffsetX, bgOffsetY, 0);
 				}
 			}
-
-			// When the fall ends, the whole camera movement during it is applied in one frame.
-			_lastCameraPosition = cameraTransform.position;
 		}
+
+		// Also kept during the fall, so its camera movement is never applied to the layers.
+		_lastCameraPosition = cameraTransform.position;
 	}
 
 	[System.Serializable]

@@ -61,13 +61,14 @@ public class PlayerMovement : MonoBehaviour
             }
 
             // Detectar si se deja de presionar la tecla Shift
-            if (Input.GetKeyUp(KeyCode.LeftShift) && canRun)
+            if (Input.GetKeyUp(KeyCode.LeftShift) && (canRun || isRunning))
             {
                 // Stops every coroutine on this component, including a cooldown still running, so
-                // canRun could stay false if that cooldown is cut short.
+                // canRun could stay false if that cooldown is cut short. On the stairs the run
+                // ends without a cooldown; leaving them allows running again.
                 StopAllCoroutines();
                 isRunning = false;
-                StartCoroutine (RunningCooldown(coolDown));
+                if (canRun) StartCoroutine (RunningCooldown(coolDown));
             }
             #endregion
             #region Mirar para el lado que se esta moviendo

@@ -11,8 +11,9 @@ public class EnemyTests : SceneTest
         var enemy = Enemy(0, Player(-50));
         enemy.puedePatrullar = true;
         enemy.patrolSpeed = 3;
-        enemy.waypoints = new[] { Place("A", 3, 0.1f).transform, Place("B", -3).transform };
+        enemy.waypoints = new[] { Place("A", 3, 0.5f).transform, Place("B", -3).transform };
         Engine.Step(57);
+        Assert.True(enemy.GetComponent<Animator>().GetBool("Patrullar"));
         Assert.InRange(enemy.transform.position.x, 2.8f, 3f);
         Assert.Equal(1, enemy.transform.localScale.x);
         Engine.Step(114);
@@ -32,6 +33,7 @@ public class EnemyTests : SceneTest
         Assert.Equal(State.Persiguiendo, enemy.currentState);
         Assert.InRange(enemy.transform.position.x, 1.75f, 1.86f);
 
+        enemy.transform.position += new Vector3(0, 0.5f);
         player.transform.position = new Vector3(30, 0);
         Engine.Step(115);
         Assert.Equal(State.Esperando, enemy.currentState);

@@ -54,6 +54,15 @@ public class PlayerTests : SceneTest
 
         Engine.Step(185);
         Assert.True(player.canRun);
+
+        Engine.Press(KeyCode.LeftShift);
+        Engine.Step();
+        Box(Place("Escaleras", 0, 0, "Escaleras"), 2, 10, true);
+        Engine.Step();
+        Engine.Release(KeyCode.LeftShift);
+        Engine.Step(200);
+        Assert.False(player.isRunning);
+        Assert.False(player.canRun);
     }
 
     [Fact]
