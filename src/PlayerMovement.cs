@@ -7,7 +7,7 @@ public class PlayerMovement : MonoBehaviour
 
     [Header("Referencias")]
     public GameManager gameManager;
-    private SpriteRenderer spriteRederer;
+    private SpriteRenderer spriteRenderer;
     public MiniJuegoMascara miniJuego;
     public CameraController camara;
     private Rigidbody2D rb;
@@ -39,7 +39,7 @@ public class PlayerMovement : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         boxCollider2D = GetComponent<BoxCollider2D>();
-        spriteRederer = GetComponent<SpriteRenderer>();
+        spriteRenderer = GetComponent<SpriteRenderer>();
         anim = GetComponent<Animator>();
         // The spawn point is the Rigidbody position at start, so Respawn returns to where the
         // scene placed the player.
@@ -135,7 +135,7 @@ public class PlayerMovement : MonoBehaviour
         {
             isInSafeZone = true;
             // Grey tint shows the player is hidden.
-            spriteRederer.color = Color.grey;
+            spriteRenderer.color = Color.grey;
         }
 
         if (collision.gameObject.CompareTag("Escaleras"))
@@ -173,7 +173,7 @@ public class PlayerMovement : MonoBehaviour
         if (collision.gameObject.CompareTag("SafeZone"))
         {
             isInSafeZone = false;
-            spriteRederer.color = Color.white;
+            spriteRenderer.color = Color.white;
         }
 
         if (collision.gameObject.CompareTag("Escaleras"))
