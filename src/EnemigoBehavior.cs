@@ -238,12 +238,12 @@ public class EnemigoBehavior : MonoBehaviour
     {
         Gizmos.color = (currentState == EnemyState.Persiguiendo) ? Color.red : Color.cyan;
         Vector3 direccionFrente = (Vector3)moveDirection * detectionRange;
-        Vector3 anchoAForario = new Vector3(-moveDirection.y, moveDirection.x) * (detectionWidth / 2);
+        Vector3 anchoLateral = new Vector3(-moveDirection.y, moveDirection.x) * (detectionWidth / 2);
 
-        Vector3 p1 = transform.position + anchoAForario;
-        Vector3 p2 = transform.position - anchoAForario;
-        Vector3 p3 = transform.position - anchoAForario + direccionFrente;
-        Vector3 p4 = transform.position + anchoAForario + direccionFrente;
+        Vector3 p1 = transform.position + anchoLateral;
+        Vector3 p2 = transform.position - anchoLateral;
+        Vector3 p3 = transform.position - anchoLateral + direccionFrente;
+        Vector3 p4 = transform.position + anchoLateral + direccionFrente;
 
         Gizmos.DrawLine(p1, p2); Gizmos.DrawLine(p2, p3);
         Gizmos.DrawLine(p3, p4); Gizmos.DrawLine(p4, p1);
