@@ -189,7 +189,7 @@ public class EnemigoBehavior : MonoBehaviour
         // Being in the safe zone hides the player from every enemy regardless of distance.
         if (playerScript.isInSafeZone) return false;
 
-        Vector2 vectorAlJugador = (Vector2)(playerTransform.position - transform.position);
+        Vector2 vectorAlJugador = playerTransform.position - transform.position;
         // Projects the player onto the facing axis and its perpendicular: a box detectionRange
         // long and detectionWidth wide in front, e.g. 5 by 3 by default.
         float distAdelante = Vector2.Dot(vectorAlJugador, moveDirection);
@@ -237,7 +237,7 @@ public class EnemigoBehavior : MonoBehaviour
     void OnDrawGizmos()
     {
         Gizmos.color = (currentState == EnemyState.Persiguiendo) ? Color.red : Color.cyan;
-        Vector3 direccionFrente = (Vector3)moveDirection * detectionRange;
+        Vector3 direccionFrente = moveDirection * detectionRange;
         Vector3 anchoLateral = new Vector3(-moveDirection.y, moveDirection.x) * (detectionWidth / 2);
 
         Vector3 p1 = transform.position + anchoLateral;
